@@ -131,5 +131,19 @@ namespace SerialPortSender.Utility
                 Instance.Write("[" + methodName + "] " + message, Type);
             }
         }
+
+        /// <summary>
+        /// Insert the Log message with its exception to the file
+        /// </summary>
+        /// <param name="message"></param>
+        /// <param name="methodName"></param>
+        /// <param name="ex"></param>
+        public static void SaveLog(string message, string methodName, Exception ex)
+        {
+            if (LoggingActive)
+            {
+                Instance.Write("[" + methodName + "] " + message, ex);
+            }
+        }
     }
 }
