@@ -62,14 +62,14 @@ namespace SerialPortSender.Utility
 
         public static string GetVersionNumber()
         {
-            string osName = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            string versionNumber = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-            if (osName.Split(new char[] { '.' }).Length > 3)
+            if (versionNumber.Split(new char[] { '.' }).Length > 3)
             {
-                return osName.Substring(0, osName.LastIndexOf("."));
+                return versionNumber.Substring(0, versionNumber.LastIndexOf("."));
             }
 
-            return osName;
+            return versionNumber;
         }
     }
 }
